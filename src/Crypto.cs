@@ -88,8 +88,15 @@ namespace DORTELIO.Shared.Crypto
             catch
             {
             }
-            CryptoData pDecruptedData = pcryptoKey.Decrypt(pcryptoData, true);
-            pcryptoKey.Destroy();
+            CryptoData pDecruptedData;
+            try
+            {
+                pDecruptedData = pcryptoKey.Decrypt(pcryptoData, true);
+            }
+            finally
+            {
+                pcryptoKey.Destroy();
+            }
             if (loaded)
                 return pDecruptedData.ToString(pcfEncodingFormat.pcfHex);
             return string.Empty;
