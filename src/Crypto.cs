@@ -88,17 +88,17 @@ namespace DORTELIO.Shared.Crypto
             catch
             {
             }
-            CryptoData pDecruptedData;
+            CryptoData pDecryptedData;
             try
             {
-                pDecruptedData = pcryptoKey.Decrypt(pcryptoData, true);
+                pDecryptedData = pcryptoKey.Decrypt(pcryptoData, true);
             }
             finally
             {
                 pcryptoKey.Destroy();
             }
             if (loaded)
-                return pDecruptedData.ToString(pcfEncodingFormat.pcfHex);
+                return pDecryptedData.ToString(pcfEncodingFormat.pcfHex);
             return string.Empty;
         }
     }
